@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.InputSystem;
+
+
+public class CheckGround : MonoBehaviour
+{
+    public int count;
+
+    InputActions input;
+    [SerializeField]
+    private PlayerMovement pm;
+
+	private void Awake()
+	{
+        input = new InputActions();
+        input.Normal.Jump.started += _ => count = 0;
+    }
+
+	void Update()
+    {
+        if (count >= 1)
+        {
+            pm.isGrounded = true;
+        }
+        else
+        {
+            pm.isGrounded = false;
+        }
+    }
+
+	private void OnTriggerEnter(Collider other)
+	{
+        count++;
+	}
+
+	private void OnTriggerExit(Collider other)
+	{
+        count--;
+	}
+}
