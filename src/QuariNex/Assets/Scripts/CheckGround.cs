@@ -37,4 +37,13 @@ public class CheckGround : MonoBehaviour
 	{
         count--;
 	}
+
+	private void OnEnable()
+	{
+		input.Enable();
+	}
+	private void OnDisable()
+	{
+		input.Disable();
+	}
 }
