@@ -1,5 +1,4 @@
-// The host, in the Unity player's place: builds the scenes and prefabs, then runs a frame after each input line
-// and prints what the screen shows.
+// The host in the Unity player's place: builds the scenes, runs a frame after each input line, prints the screen.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -10,7 +9,7 @@ using UnityEngine.InputSystem;
 
 static class Program
 {
-	static GameObject Make(string name, GameObject parent, float x, float y, float z, bool active = true)
+	static GameObject Make(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0, bool active = true)
 	{
 		var go = new GameObject(name);
 		go.SetActive(active);
@@ -31,14 +30,13 @@ static class Program
 			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
-	// A prop of the level, and the player's disguise as it
 	static Object Prop(string id, float x, float z, float latitude, Vector3 dimensions, GameObject player)
 	{
 		var prop = Make(id, null, x, 0, z).AddComponent<Object>();
 		(prop.id, prop.latitude, prop.colliderDimensions) = (id, latitude, dimensions);
 		Box(prop.gameObject, Vector3.up, new Vector3(1, 2, 1));
-		var disguise = Make(id, player, 0, 0, 0, false).AddComponent<Object>();
-		(disguise.id, disguise.vfx) = (id, Make(id + "Vfx", null, 0, 0, 0, false));
+		var disguise = Make(id, player, active: false).AddComponent<Object>();
+		(disguise.id, disguise.vfx) = (id, Make(id + "Vfx", active: false));
 		return disguise;
 	}
 
@@ -46,18 +44,18 @@ static class Program
 
 	static void Main()
 	{
-		Box(Make("Floor", null, 0, -0.5f, 0), Vector3.zero, new Vector3(50, 1, 50));
+		Box(Make("Floor", null, 0, -0.5f), Vector3.zero, new Vector3(50, 1, 50));
 		Box(Make("Wall", null, 0, 2, -3), Vector3.zero, new Vector3(10, 6, 1));
 
-		var player = Make("Player", null, 0, 0, 0, false);
+		var player = Make("Player", active: false);
 		player.layer = LayerMask.NameToLayer("Player");
 		player.AddComponent<NetworkIdentity>();
 		player.AddComponent<Rigidbody>();
 		Box(player, Vector3.up, new Vector3(1, 2, 1));
 		var movement = player.AddComponent<PlayerMovement>();
-		var pivot = Make("CameraPivot", player, 0, 2.12f, 0);
+		var pivot = Make("CameraPivot", player, 0, 2.12f);
 		var cam = Make("Camera", pivot, 0, 0, -4);
-		var groundCheck = Make("GroundCheck", player, 0, 0, 0);
+		var groundCheck = Make("GroundCheck", player);
 		Box(groundCheck, Vector3.zero, new Vector3(0.5f, 0.1f, 0.5f), true);
 		Set(groundCheck.AddComponent<CheckGround>(), ("pm", movement));
 		Set(player.AddComponent<Metamorfosis>(), ("camParent", pivot.transform), ("cam", cam.transform));
@@ -67,12 +65,12 @@ static class Program
 		Set(movement, ("_camera", cam), ("camParent", pivot.transform), ("colliderText", pivot.AddComponent<TextMeshProUGUI>()),
 			("m_collider", player.GetComponent<BoxCollider>()), ("groundCheck", groundCheck.transform));
 
-		var item = Make("LobbyItem", null, 0, 0, 0, false);
-		Set(item.AddComponent<LobbyItemMenu>(), ("lobbyNameText", Make("Name", item, 0, 0, 0).AddComponent<TextMeshProUGUI>()),
-			("memberCountText", Make("Members", item, 0, 0, 0).AddComponent<TextMeshProUGUI>()));
-		var list = Make("LobbyList", null, 0, 0, 0).transform;
-		var nameField = Make("LobbyName", null, 0, 0, 0).AddComponent<TMP_InputField>();
-		var manager = Make("NetworkManager", null, 0, 0, 0).AddComponent<MyNetworkManager>();
+		var item = Make("LobbyItem", active: false);
+		Set(item.AddComponent<LobbyItemMenu>(), ("lobbyNameText", Make("Name", item).AddComponent<TextMeshProUGUI>()),
+			("memberCountText", Make("Members", item).AddComponent<TextMeshProUGUI>()));
+		var list = Make("LobbyList").transform;
+		var nameField = Make("LobbyName").AddComponent<TMP_InputField>();
+		var manager = Make("NetworkManager").AddComponent<MyNetworkManager>();
 		(manager.GameplayScene, manager.playerPrefab) = ("Game", player);
 		var menu = manager.gameObject.AddComponent<MenuController>();
 		Set(menu, ("lobbyItem", item.GetComponent<LobbyItemMenu>()), ("lobbyListParent", list.gameObject), ("inputNameLobby", nameField));

@@ -1,5 +1,4 @@
-// Stand-in for the EOS SDK and the EOS transport's EOSLobby: no sign-in, the local user gets a fresh id at start;
-// the lobby service is one JSON file shared by every copy of the game on the machine.
+// Stand-in for the EOS SDK and EOSLobby: no sign-in (a fresh id at start); lobbies in one JSON file shared by all.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,20 +8,11 @@ using Epic.OnlineServices.Lobby;
 using UnityEngine;
 using Attribute = Epic.OnlineServices.Lobby.Attribute;
 
-namespace Epic.OnlineServices.Auth
-{
-	public class AuthInterface { }
-}
+namespace Epic.OnlineServices.Auth { public class AuthInterface { } }
 
-namespace Epic.OnlineServices.Connect
-{
-	public class ConnectInterface { }
-}
+namespace Epic.OnlineServices.Connect { public class ConnectInterface { } }
 
-namespace Epic.OnlineServices.Platform
-{
-	public class PlatformInterface { }
-}
+namespace Epic.OnlineServices.Platform { public class PlatformInterface { } }
 
 namespace Epic.OnlineServices.Lobby
 {
@@ -42,20 +32,14 @@ namespace Epic.OnlineServices.Lobby
 		public AttributeDataValue Value;
 	}
 
-	public class Attribute
-	{
-		public AttributeData Data;
-	}
+	public class Attribute { public AttributeData Data; }
 
-	public class LobbyDetailsCopyAttributeByKeyOptions
-	{
-		public string AttrKey;
-	}
+	public class LobbyDetailsCopyAttributeByKeyOptions { public string AttrKey; }
 
-	// A lobby as the file holds it
+	// A lobby as the file holds it, its owner first
 	public class LobbyDetails
 	{
-		public string Id, Owner;
+		public string Id;
 		public uint MaxMembers;
 		public List<string> Members;
 		public Dictionary<string, string> Attributes;
@@ -90,7 +74,7 @@ public class EOSLobby : MonoBehaviour
 
 	public void CreateLobby(uint maxConnections, LobbyPermissionLevel permissionLevel, bool presenceEnabled, AttributeData[] lobbyData)
 	{
-		var lobby = new LobbyDetails { Id = Guid.NewGuid().ToString("N"), Owner = localUser, MaxMembers = maxConnections, Members = new List<string> { localUser } };
+		var lobby = new LobbyDetails { Id = Guid.NewGuid().ToString("N"), MaxMembers = maxConnections, Members = new List<string> { localUser } };
 		lobby.Attributes = lobbyData.Append(new AttributeData { Key = "host_address", Value = localUser }).ToDictionary(data => data.Key, data => data.Value.AsUtf8);
 		Save(Load().Append(lobby).ToList(), lobby);
 		CreateLobbySucceeded?.Invoke(lobby.Attributes.Keys.Select(lobby.Copy).ToList());
@@ -109,13 +93,12 @@ public class EOSLobby : MonoBehaviour
 		JoinLobbySucceeded?.Invoke(attributeKeys.Append("host_address").Select(lobby.Copy).ToList());
 	}
 
-	// The owner leaving ends the lobby; anyone else frees a seat
 	public void LeaveLobby()
 	{
 		if (lobbyId == null)
 			return;
 		var lobbies = Load();
-		lobbies.RemoveAll(l => l.Id == lobbyId && l.Owner == localUser);
+		lobbies.RemoveAll(l => l.Id == lobbyId && l.Members[0] == localUser);
 		lobbies.Find(l => l.Id == lobbyId)?.Members.Remove(localUser);
 		Save(lobbies, null);
 		LeaveLobbySucceeded?.Invoke();

@@ -1,4 +1,4 @@
-// Stand-in for Mirror: a host in one process. There is no transport, so a pure client goes no further than connecting.
+// Stand-in for Mirror: a host in one process, with no transport.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -9,15 +9,9 @@ namespace Mirror
 	public class CommandAttribute : Attribute { }
 	public class ServerAttribute : Attribute { }
 
-	public class SyncVarAttribute : Attribute
-	{
-		public string hook;
-	}
+	public class SyncVarAttribute : Attribute { public string hook; }
 
-	public class NetworkConnectionToClient
-	{
-		public int connectionId;
-	}
+	public class NetworkConnectionToClient { public int connectionId; }
 
 	public static class NetworkServer
 	{
@@ -36,7 +30,7 @@ namespace Mirror
 
 	public class NetworkIdentity : MonoBehaviour
 	{
-		public NetworkConnectionToClient connectionToClient { get; set; }
+		public NetworkConnectionToClient connectionToClient;
 		public bool isLocalPlayer => connectionToClient?.connectionId == 0;
 	}
 
@@ -48,7 +42,7 @@ namespace Mirror
 		public bool hasAuthority => isLocalPlayer;
 		public NetworkConnectionToClient connectionToClient => GetComponent<NetworkIdentity>().connectionToClient;
 
-		// After Update: the hook of each SyncVar changed since the last frame; a first value calls nothing
+		// After Update, the hook of each SyncVar changed since the last frame
 		void LateUpdate()
 		{
 			foreach (var field in GetType().GetFields())
@@ -65,7 +59,7 @@ namespace Mirror
 	public class NetworkManager : MonoBehaviour
 	{
 		public static NetworkManager singleton;
-		public string networkAddress = "localhost";
+		public string networkAddress;
 		public GameObject playerPrefab;
 
 		void Awake() => singleton = this;

@@ -1,5 +1,4 @@
-// Stand-in for Unity (UnityEngine, its Input System, UnityEngine.UI, TMPro): the members that are called.
-// The host runs a frame with Engine.Frame().
+// Stand-in for Unity (UnityEngine, its Input System, UnityEngine.UI, TMPro); Engine.Frame() runs a frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -66,10 +65,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Component { }
 	public class Collider : Component { }
 
-	public class ContextMenu : Attribute
-	{
-		public ContextMenu(string itemName) { }
-	}
+	public class ContextMenu(string itemName) : Attribute { }
 
 	public static class Cursor { public static CursorLockMode lockState; }
 
@@ -175,12 +171,12 @@ namespace UnityEngine
 
 		void Activate(bool enable)
 		{
-			foreach (var component in components.ToList())
+			foreach (var component in components)
 				if (enable)
 					component.Wake();
 				else
 					component.Send("OnDisable");
-			foreach (var child in transform.children.Where(child => child.gameObject.active).ToList())
+			foreach (var child in transform.children.Where(child => child.gameObject.active))
 				child.gameObject.Activate(enable);
 		}
 
@@ -198,8 +194,10 @@ namespace UnityEngine
 
 		internal void Remove()
 		{
+			SetActive(false);
+			transform.parent = null;
 			scene.Remove(this);
-			transform.children.ForEach(child => child.gameObject.Remove());
+			transform.children.ToList().ForEach(child => child.gameObject.Remove());
 		}
 	}
 
@@ -336,15 +334,10 @@ namespace UnityEngine
 			foreach (var trigger in boxes.Where(box => box.isTrigger))
 				foreach (var other in boxes.Where(box => box.transform.root != trigger.transform.root))
 					if (trigger.Overlaps(other) ? touching.Add((trigger, other)) : touching.Remove((trigger, other)))
-						foreach (var component in trigger.gameObject.components.ToList())
+						foreach (var component in trigger.gameObject.components)
 							component.Send(trigger.Overlaps(other) ? "OnTriggerEnter" : "OnTriggerExit", other);
 
-			foreach (var go in destroyed)
-			{
-				go.SetActive(false);
-				go.transform.parent = null;
-				go.Remove();
-			}
+			destroyed.ForEach(go => go.Remove());
 			destroyed.Clear();
 			InputSystem.Mouse.current.delta.x.value = InputSystem.Mouse.current.delta.y.value = 0;
 		}
@@ -353,28 +346,21 @@ namespace UnityEngine
 
 namespace UnityEngine.InputSystem
 {
-	public class InputAction
+	public class InputAction(string name)
 	{
-		static readonly List<InputAction> actions = new();
-		readonly string name;
-		bool enabled;
+		static readonly HashSet<InputAction> enabled = new();
+		readonly string name = name;
 		Vector2 value;
 
 		public event Action<CallbackContext> started, performed, canceled;
 
-		public InputAction(string name)
-		{
-			this.name = name;
-			actions.Add(this);
-		}
-
-		public void Enable() => enabled = true;
-		public void Disable() => enabled = false;
+		public void Enable() => enabled.Add(this);
+		public void Disable() => enabled.Remove(this);
 
 		public static void Drive(string name, Vector2 value)
 		{
 			var context = new CallbackContext { value = value };
-			foreach (var action in actions.Where(a => a.enabled && a.name == name).ToList())
+			foreach (var action in enabled.Where(a => a.name == name).ToList())
 			{
 				bool was = action.value.x != 0 || action.value.y != 0, now = value.x != 0 || value.y != 0;
 				action.value = value;
@@ -406,10 +392,7 @@ namespace UnityEngine.InputSystem
 	}
 }
 
-namespace UnityEngine.UI
-{
-	public class Button { }
-}
+namespace UnityEngine.UI { public class Button { } }
 
 namespace TMPro
 {

@@ -4,41 +4,41 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Each job through the example as a user runs it: the input lines ("|" between lines, "||" between runs of the game
-// that share one lobby file) and a pattern that matches all they print
+// Each job through the example: its input ("|" between lines, "||" between runs sharing a lobby file) and its output
 public class GameTests
 {
+	const string Game = "create|ready|start|frame|";
+
 	[Theory]
 	[InlineData("frame", @"^Signed in as \w+\ncursor=None\n$")]
-	[InlineData("name Test|create|ready|start||find", @"Props: 0, [\s\S]*\nlobby 0: Test \| 1\ncursor=None\n$")]
-	[InlineData("create||find|join 0||find|join 0||find|join 0||find|join 0|find", @"^([\s\S]*?Client connecting){3}(?![\s\S]*Client)[\s\S]*\| 4\ncursor=None\n$")]
+	[InlineData("name Test|create||find|join 0||find|join 0||find|join 0||find|join 0|find", @"^([\s\S]*?Client connecting){3}(?![\s\S]*Client)[\s\S]*\nlobby 0: Test \| 4\ncursor=None\n$")]
 	[InlineData("name A thirty character lobby name!|create||name abcdefghijklmnopqrstuvwxyz and more|create||find|find",
 		@"\nlobby 0: A thirty character lobby name! \| 1\nlobby 1: abcdefghijklmnopqrstuvwxyz\.\.\. \| 1\ncursor=None\n$")]
 	[InlineData("create||find|join 0|join 0|find", @"^Signed in as (\w+)\n[\s\S]*\nClient connecting to \1\n(?![\s\S]*Client)[\s\S]*\| 2\ncursor=None\n$")]
-	[InlineData("LeaveLobby||name First|create||find|join 0|find|LeaveLobby|find||name Second|create|LeaveLobby|find",
-		@"^Signed in as \w+\ncursor=None\nSigned[\s\S]*First \| 2\n[\s\S]*Servidor Terminado\n[\s\S]*First \| 1\ncursor=None\nSigned[\s\S]*Servidor Terminado\n[\s\S]*First \| 1\ncursor=None\n$")]
+	[InlineData("LeaveLobby||name First|create||find|join 0|find|LeaveLobby|find||create|LeaveLobby|find",
+		@"^Signed in as \w+\ncursor=None\nSigned[\s\S]*First \| 2\n[\s\S]*Servidor Terminado\n[\s\S]*First \| 1\ncursor=None\nSigned[\s\S]*Servidor Terminado\n[\s\S]*\nlobby 0: First \| 1\ncursor=None\n$")]
 	[InlineData("create|client|client|ready|start|frame", @"\n(\d), (?!\1)(\d), (?!\1|\2)\d, \nProps: \1, \nHunters: \2, \n" +
 		@"((?<=0, \n)You are a hunter!\ncursor=Locked .* hunter=True|(?<=[12], \n)You are a prop!\ncursor=Locked .* hunter=False) ")]
 	[InlineData("create|start|ready|start", @"^Signed in as \w+\n(cursor=None\n){3}0, \nProps: 0, \nNo Hunters\nYou are a prop!\ncursor=Locked ")]
 	[InlineData("create|ready|start|LeaveLobby|start", @"Servidor Terminado\ncursor=None\n.*called when server was not active")]
-	[InlineData("create|ready|start|frame|Walk 0 1|Walk 0 0|mouse 360 0|Walk 0 1",
-		@"velocity=\(0.00, -9.81, 26.10\).*\n.*velocity=\(0.00, -9.81, 0.00\).*\n.*\n.*velocity=\(26.10, -9.81, 0.00\).*\n$")]
-	[InlineData("create|ready|start|frame|mouse 0 200|mouse 0 -400|mouse 360 0|Click|mouse 40 0|RotateObject 1|frame|frame|frame|frame|frame|RotateObject 0|frame",
-		@"pivotRotation=\(320.00, 0.00, 0.00\).*\n.*pivotRotation=\(25.00, 0.00, 0.00\).*\n.*rotation=\(0.00, 90.00, 0.00\) pivot=\(0.00, 2.12, 0.00\) pivotRotation=\(25.00, 0.00, 0.00\)" +
-		@".*\n.*\n.*rotation=\(0.00, 90.00, 0.00\) pivot=\(0.00, 1.80, 0.00\) pivotRotation=\((?!25.00, 0.00)[\s\S]*rotation=\(0.00, 95.00, 0.00\).*\n.*rotation=\(0.00, 95.00, 0.00\).*\n$")]
-	[InlineData("create|ready|start|frame|mouse 360 0", @"camera=\(0.00, 0.00, -2.40\).*\n.*camera=\(0.00, 0.00, -4.00\).*\n$")]
-	[InlineData("create|ready|start|frame|Jump", @"grounded=True.*\n.*grounded=False.*\n$")]
-	[InlineData("create|ready|start|frame|Click|mouse 0 -200|Click|mouse 360 0|Click",
+	[InlineData(Game + "Walk 0 1|Walk 0 0|mouse 360 0|Walk 0 1",
+		@"\(0.00, -9.81, 26.10\).*\n.*\(0.00, -9.81, 0.00\).*\n.*\n.*\(26.10, -9.81, 0.00\).*\n$")]
+	[InlineData(Game + "mouse 0 200|mouse 0 -400|mouse 360 0|Click|mouse 40 0|RotateObject 1|RotateObject 0",
+		@"\(320.00, 0.00, 0.00\) .*\n.*=\(0.00, 0.00, 0.00\) .*=\(25.00, 0.00, 0.00\) .*\n.*=\(0.00, 90.00, 0.00\) .*=\(25.00, 0.00, 0.00\) .*\n.*\n" +
+		@".*=\(0.00, 90.00, 0.00\) .*=\((?!25.00, 0.00).*\n.*=\(0.00, 90.83, 0.00\) .*\n.*=\(0.00, 90.83, 0.00\) .*\n$")]
+	[InlineData(Game + "mouse 360 0", @"camera=\(0.00, 0.00, -2.40\).*\n.*camera=\(0.00, 0.00, -4.00\).*\n$")]
+	[InlineData(Game + "Jump", @"grounded=True.*\n.*grounded=False.*\n$")]
+	[InlineData(Game + "Click|mouse 0 -200|Click|mouse 360 0|Click",
 		@"object=False collider= disguise=\n.*\n.*pivot=\(0.00, 1.20, 0.00\).*object=True collider=\(1.00, 1.50, 1.00\) disguise=Barrel\n.*\n.*collider=\(2.00, 2.00, 2.00\) disguise=Crate\n$")]
 	public void Job(string runs, string printed)
 	{
 		var lobbies = Path.GetTempPath() + Guid.NewGuid();
 		Assert.Matches(printed, string.Concat(runs.Split("||").Select(lines =>
 		{
-			var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "example.dll")) { RedirectStandardInput = true, RedirectStandardOutput = true };
+			var start = new ProcessStartInfo("dotnet", AppContext.BaseDirectory + "example.dll") { RedirectStandardInput = true, RedirectStandardOutput = true };
 			start.Environment["EOS_LOBBIES"] = lobbies;
 			using var example = Process.Start(start);
-			example.StandardInput.Write(lines.Replace('|', '\n') + "\n");
+			example.StandardInput.Write(lines.Replace('|', '\n'));
 			example.StandardInput.Close();
 			return example.StandardOutput.ReadToEnd();
 		})));

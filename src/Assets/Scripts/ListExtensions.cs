@@ -10,7 +10,6 @@ public static class ListExtensions
 		Random.Shared.Shuffle(CollectionsMarshal.AsSpan(list));
 	}
 
-	// Consecutive parts of chunkSize items, the last one shorter where need be
 	public static List<List<T>> partition<T>(this List<T> values, int chunkSize)
 	{
 		return values.Chunk(chunkSize).Select(chunk => chunk.ToList()).ToList();

@@ -4,7 +4,7 @@ using UnityEngine.InputSystem;
 // The class that Unity generates from the game's input asset, in its plainest form
 public class InputActions
 {
-	public NormalActions Normal { get; } = new NormalActions();
+	public NormalActions Normal = new NormalActions();
 
 	public void Enable() => Normal.Enable();
 	public void Disable() => Normal.Disable();

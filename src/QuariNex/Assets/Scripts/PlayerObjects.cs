@@ -4,7 +4,6 @@ using UnityEngine;
 
 public class PlayerObjects : NetworkBehaviour
 {
-	// The player's disguises, one for each kind of prop in the level
 	public Object[] objects;
 
 	[SyncVar(hook = nameof(ChangeObject))]
