@@ -1,7 +1,6 @@
 // The host in the Unity player's place: builds the scenes, runs a frame after each input line, prints the screen.
 using System;
 using System.Linq;
-using System.Reflection;
 using Mirror;
 using TMPro;
 using UnityEngine;
@@ -27,7 +26,7 @@ static class Program
 	static void Set(object target, params (string field, object value)[] fields)
 	{
 		foreach (var (field, value) in fields)
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+			target.GetType().GetField(field, UnityEngine.Object.Members).SetValue(target, value);
 	}
 
 	static Object Prop(string id, float x, float z, float latitude, Vector3 dimensions, GameObject player)
@@ -86,6 +85,7 @@ static class Program
 				case "find": menu.MyFindLobbies(); break;
 				case "join": list.GetChild((int)V(1)).GetComponent<LobbyItemMenu>().JoinLobby(); break;
 				case "client": NetworkServer.AddClient(); break;
+				case "drop": NetworkServer.RemoveClient(); break;
 				case "ready": manager.ReadyAll(); break;
 				case "start": manager.StartGame(); break;
 				case "mouse": (Mouse.current.delta.x.value, Mouse.current.delta.y.value) = (V(1), V(2)); break;

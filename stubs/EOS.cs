@@ -53,7 +53,7 @@ namespace Epic.OnlineServices.Lobby
 public class EOSLobby : MonoBehaviour
 {
 	static readonly string localUser = Guid.NewGuid().ToString("N");
-	static readonly string file = Environment.GetEnvironmentVariable("EOS_LOBBIES") ?? Path.Combine(Path.GetTempPath(), "eos_lobbies.json");
+	static readonly string file = Environment.GetEnvironmentVariable("EOS_LOBBIES") ?? Path.GetTempPath() + "eos_lobbies.json";
 	static readonly JsonSerializerOptions json = new() { IncludeFields = true };
 	string lobbyId;
 

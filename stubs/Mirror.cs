@@ -18,13 +18,21 @@ namespace Mirror
 		public static bool active;
 		public static readonly List<NetworkConnectionToClient> connections = new();
 
-		// What the transport does when another player's client arrives
+		// What the transport does when another player's client arrives, and when the last one leaves
 		public static void AddClient()
 		{
 			if (!active)
 				return;
 			connections.Add(new NetworkConnectionToClient { connectionId = connections.Count });
 			NetworkManager.singleton.OnServerConnect(connections[^1]);
+		}
+
+		public static void RemoveClient()
+		{
+			if (connections.Count < 2)
+				return;
+			NetworkManager.singleton.OnServerDisconnect(connections[^1]);
+			connections.RemoveAt(connections.Count - 1);
 		}
 	}
 
@@ -66,6 +74,7 @@ namespace Mirror
 		public void StartClient() => Debug.Log($"Client connecting to {networkAddress}");
 		public void StopClient() { }
 		public virtual void OnServerConnect(NetworkConnectionToClient conn) { }
+		public virtual void OnServerDisconnect(NetworkConnectionToClient conn) { }
 
 		public void StartHost()
 		{

@@ -93,7 +93,7 @@ namespace UnityEngine
 
 	public class Object
 	{
-		internal const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		public const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		public static void Destroy(GameObject obj) => Engine.destroyed.Add(obj);
 		public static T FindObjectOfType<T>() => FindObjectsOfType<T>().FirstOrDefault();
@@ -197,7 +197,6 @@ namespace UnityEngine
 			SetActive(false);
 			transform.parent = null;
 			scene.Remove(this);
-			transform.children.ToList().ForEach(child => child.gameObject.Remove());
 		}
 	}
 

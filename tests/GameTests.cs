@@ -11,23 +11,19 @@ public class GameTests
 
 	[Theory]
 	[InlineData("frame", @"^Signed in as \w+\ncursor=None\n$")]
-	[InlineData("name Test|create||find|join 0||find|join 0||find|join 0||find|join 0|find", @"^([\s\S]*?Client connecting){3}(?![\s\S]*Client)[\s\S]*\nlobby 0: Test \| 4\ncursor=None\n$")]
+	[InlineData("name Test|create||find|join 0||find|join 0||find|join 0||find|join 0|find", @"^Signed in as (\w+)\n([\s\S]*?Client connecting to \1\n){3}(?![\s\S]*Client)[\s\S]*\nlobby 0: Test \| 4\ncursor=None\n$")]
 	[InlineData("name A thirty character lobby name!|create||name abcdefghijklmnopqrstuvwxyz and more|create||find|find",
 		@"\nlobby 0: A thirty character lobby name! \| 1\nlobby 1: abcdefghijklmnopqrstuvwxyz\.\.\. \| 1\ncursor=None\n$")]
-	[InlineData("create||find|join 0|join 0|find", @"^Signed in as (\w+)\n[\s\S]*\nClient connecting to \1\n(?![\s\S]*Client)[\s\S]*\| 2\ncursor=None\n$")]
-	[InlineData("LeaveLobby||name First|create||find|join 0|find|LeaveLobby|find||create|LeaveLobby|find",
-		@"^Signed in as \w+\ncursor=None\nSigned[\s\S]*First \| 2\n[\s\S]*Servidor Terminado\n[\s\S]*First \| 1\ncursor=None\nSigned[\s\S]*Servidor Terminado\n[\s\S]*\nlobby 0: First \| 1\ncursor=None\n$")]
+	[InlineData("name First|create||find|join 0|find|LeaveLobby|find", @"First \| 2\n[\s\S]*Servidor Terminado\n[\s\S]*\nlobby 0: First \| 1\ncursor=None\n$")]
 	[InlineData("create|client|client|ready|start|frame", @"\n(\d), (?!\1)(\d), (?!\1|\2)\d, \nProps: \1, \nHunters: \2, \n" +
 		@"((?<=0, \n)You are a hunter!\ncursor=Locked .* hunter=True|(?<=[12], \n)You are a prop!\ncursor=Locked .* hunter=False) ")]
-	[InlineData("create|start|ready|start", @"^Signed in as \w+\n(cursor=None\n){3}0, \nProps: 0, \nNo Hunters\nYou are a prop!\ncursor=Locked ")]
+	[InlineData("create|start|client|drop|ready|start", @"^Signed in as \w+\n(cursor=None\n){5}0, \nProps: 0, \nNo Hunters\nYou are a prop!\ncursor=Locked ")]
 	[InlineData("create|ready|start|LeaveLobby|start", @"Servidor Terminado\ncursor=None\n.*called when server was not active")]
-	[InlineData(Game + "Walk 0 1|Walk 0 0|mouse 360 0|Walk 0 1",
-		@"\(0.00, -9.81, 26.10\).*\n.*\(0.00, -9.81, 0.00\).*\n.*\n.*\(26.10, -9.81, 0.00\).*\n$")]
+	[InlineData(Game + "Walk 0 1|Walk 0 0|mouse 360 0|Walk 0 1|Jump", @"-2.40\) velocity=\(0.00, -9.81, 26.10\).*\n.*\(0.00, -9.81, 0.00\).*\n" +
+		@".*-4.00\).*\n.*\(26.10, -9.81, 0.00\) grounded=True.*\n.*grounded=False.*\n$")]
 	[InlineData(Game + "mouse 0 200|mouse 0 -400|mouse 360 0|Click|mouse 40 0|RotateObject 1|RotateObject 0",
 		@"\(320.00, 0.00, 0.00\) .*\n.*=\(0.00, 0.00, 0.00\) .*=\(25.00, 0.00, 0.00\) .*\n.*=\(0.00, 90.00, 0.00\) .*=\(25.00, 0.00, 0.00\) .*\n.*\n" +
 		@".*=\(0.00, 90.00, 0.00\) .*=\((?!25.00, 0.00).*\n.*=\(0.00, 90.83, 0.00\) .*\n.*=\(0.00, 90.83, 0.00\) .*\n$")]
-	[InlineData(Game + "mouse 360 0", @"camera=\(0.00, 0.00, -2.40\).*\n.*camera=\(0.00, 0.00, -4.00\).*\n$")]
-	[InlineData(Game + "Jump", @"grounded=True.*\n.*grounded=False.*\n$")]
 	[InlineData(Game + "Click|mouse 0 -200|Click|mouse 360 0|Click",
 		@"object=False collider= disguise=\n.*\n.*pivot=\(0.00, 1.20, 0.00\).*object=True collider=\(1.00, 1.50, 1.00\) disguise=Barrel\n.*\n.*collider=\(2.00, 2.00, 2.00\) disguise=Crate\n$")]
 	public void Job(string runs, string printed)

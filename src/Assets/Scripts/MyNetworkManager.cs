@@ -42,6 +42,13 @@ public class MyNetworkManager : NetworkRoomManager
         base.OnServerConnect(conn);
     }
 
+    public override void OnServerDisconnect(NetworkConnectionToClient conn)
+    {
+        playersConn.Remove(conn.connectionId);
+
+        base.OnServerDisconnect(conn);
+    }
+
     /*
      * FUNCTIONS
      */

@@ -61,7 +61,7 @@ public class PlayerMovement : NetworkBehaviour
 			return;
 		}
 
-		if (NetworkManager.singleton.GetComponent<MyNetworkManager>().Hunters.Contains(GetComponent<NetworkIdentity>().connectionToClient.connectionId))
+		if (NetworkManager.singleton.GetComponent<MyNetworkManager>().Hunters.Contains(GetComponent<NetworkIdentity>().connectionToClient?.connectionId ?? -1))
 		{
 			CmdChangeToHunter();
 			Debug.Log("You are a hunter!");
