@@ -82,7 +82,7 @@ public class MenuController : EOSLobby
         nm.StopHost();
         nm.StopClient();
         Cursor.lockState = CursorLockMode.None;
-        Debug.Log($"Servidor Terminado");
+        Debug.Log("Servidor Terminado");
     }
 
     void CreateLobbyCallback()
@@ -128,11 +128,10 @@ public class MenuController : EOSLobby
         {
             LobbyItemMenu go = Instantiate(lobbyItem, Vector3.zero, Quaternion.identity, lobbyListParent.transform);
 
-            Attribute lobbyNameAttribute = new Attribute();
             details.CopyAttributeByKey(new LobbyDetailsCopyAttributeByKeyOptions()
             {
                 AttrKey = AttributeKeys[0]
-            }, out lobbyNameAttribute);
+            }, out Attribute lobbyNameAttribute);
 
             string realLobbyName = lobbyNameAttribute.Data.Value.AsUtf8.Length > 30 ? string.Concat(lobbyNameAttribute.Data.Value.AsUtf8.Substring(0, 27).Trim(), "...") : lobbyNameAttribute.Data.Value.AsUtf8;
             int memberCount = (int)details.GetMemberCount(new LobbyDetailsGetMemberCountOptions());

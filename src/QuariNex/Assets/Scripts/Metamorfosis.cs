@@ -38,10 +38,9 @@ public class Metamorfosis : NetworkBehaviour
             {
                 var obj = hitInfo.transform.GetComponent<Object>();
 
-                float lat = obj.latitude;
                 colliderDimensions = obj.colliderDimensions;
 
-                ChangeLatitude(camParent.gameObject, lat);
+                ChangeLatitude(camParent.gameObject, obj.latitude);
                 InstantiateVFX(obj);
 
                 CmdChangeObjectMode(gameObject);

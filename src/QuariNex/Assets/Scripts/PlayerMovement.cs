@@ -89,13 +89,11 @@ public class PlayerMovement : NetworkBehaviour
 	#region Movement
 	public void Move()
 	{
-		Vector3 move3 = new Vector3(move.x, 0, move.y);
-
 		// move the rb based on the current rotation and input direction
 		Quaternion playerRotation = Quaternion.Euler(0, camParent.rotation.eulerAngles.y, 0);
 		Vector3 forward = playerRotation * Vector3.forward;
 		Vector3 right = playerRotation * Vector3.right;
-		Vector3 direction = right * move3.x + forward * move3.z;
+		Vector3 direction = right * move.x + forward * move.y;
 
 		rb.velocity = Physics.gravity + direction.normalized * speed * 2.9f;
 	}
