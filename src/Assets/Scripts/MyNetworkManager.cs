@@ -103,30 +103,30 @@ public class MyNetworkManager : NetworkRoomManager
             Debug.LogWarning("[Server] function 'System.Void MyNetworkManager::CreateGroups()' called when server was not active");
             return;
         }
-        List<List<int>> paritions = new List<List<int>>();
+        List<List<int>> partitions = new List<List<int>>();
 
         if (playersConn.Count > 1)
-            paritions = playersConn.partition(1);
+            partitions = playersConn.partition(1);
         else
-            paritions.Add(playersConn);
+            partitions.Add(playersConn);
 
-        props = paritions[0];
+        props = partitions[0];
 
         //Debug
         string debugProps = "Props: ";
-        foreach (var x in paritions[0])
+        foreach (var x in partitions[0])
         {
             debugProps += $"{x}, ";
         }
         Debug.Log(debugProps);
 
-        if (paritions.Count > 1)
+        if (partitions.Count > 1)
         {
-            hunters = paritions[1];
+            hunters = partitions[1];
 
             //Debug
             string debugHunters = "Hunters: ";
-            foreach (var x in paritions[1])
+            foreach (var x in partitions[1])
             {
                 debugHunters += $"{x}, ";
             }

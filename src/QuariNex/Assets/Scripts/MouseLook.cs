@@ -11,7 +11,7 @@ public class MouseLook : MonoBehaviour {
 	public float xRotation;
 	public float yRotation;
 
-	private bool islocalPlayer;
+	private bool isLocalPlayer;
 
 	private bool isRotating;
 	private const float speedRotation = 50f;
@@ -25,12 +25,12 @@ public class MouseLook : MonoBehaviour {
 
 	private void Start()
 	{
-		islocalPlayer = pm.isLocalPlayer;
+		isLocalPlayer = pm.isLocalPlayer;
 	}
 
 	void Update()
 	{
-		if (!islocalPlayer)
+		if (!isLocalPlayer)
 			return;
 
 		float mouseX = Mouse.current.delta.x.ReadValue() * sens * Time.deltaTime;

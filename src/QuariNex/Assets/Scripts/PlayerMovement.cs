@@ -51,7 +51,7 @@ public class PlayerMovement : NetworkBehaviour
 		layerMask = ~LayerMask.GetMask("Player");
 	}
 
-	#region UpdateFuntions
+	#region UpdateFunctions
 
 	private void Start()
 	{
@@ -105,7 +105,7 @@ public class PlayerMovement : NetworkBehaviour
 	#endregion
 
     #region Other Functions
-    private void ChangeColliderDimensions(Vector3 old, Vector3 news)
+    private void ChangeColliderDimensions(Vector3 oldDimensions, Vector3 newDimensions)
     {
         m_collider.size = colliderDimensions;
         m_collider.center = new Vector3(m_collider.center.x, m_collider.size.y / 2, m_collider.center.z);
